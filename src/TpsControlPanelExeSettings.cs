@@ -850,9 +850,8 @@ namespace DRAVEVIO.Robotics.Tps.ControlPanel
 				this._onRdJogSupOnCheckedChanged(null,null);
 				this._onRdPathSupOnCheckedChanged(null,null);
 
-				// Re-reads the levels from the controller after a switch. Levels stored in the
-				// array may therefore be replaced by controller values for every task.
-				this._pnlChangeDataUI(null, null);
+				this._textboxPathSup.Text = this._pathSupLevel.ToString();
+				this._textboxJogSup.Text = this._jogSupLevel.ToString();
 				// The previous index is updated only after everything else has run. If this moves
 				// earlier, the next switch would save the current fields into the wrong task.
 				this._previousComboboxIndex = this._comboboxTaskSel.SelectedIndex;
@@ -1271,12 +1270,12 @@ namespace DRAVEVIO.Robotics.Tps.ControlPanel
 						if (mechUnit.JogAndPathSupChangeAllowed)
 						{
 							TaskSupervisionSettings mechUnitsSettingto = new TaskSupervisionSettings(mechUnit);
-							this._pathSupLevel = mechUnitsSettingto.PathSupLevel;
-							this._jogSupLevel = mechUnitsSettingto.JogSupLevel;
 							// Only the selected task updates the text boxes. Other tasks just get
 							// their stored levels refreshed.
 							if(mechUnitsSettingto.MechUnit.Task == this._comboboxTaskSel.Text)
 							{
+								this._pathSupLevel = mechUnitsSettingto.PathSupLevel;
+								this._jogSupLevel = mechUnitsSettingto.JogSupLevel;
 								this._textboxJogSup.Text = this._jogSupLevel.ToString();
 								this._textboxPathSup.Text = this._pathSupLevel.ToString();
 								this._taskSupSetting[this._comboboxTaskSel.SelectedIndex].PathSupLevel = this._pathSupLevel;
@@ -1291,8 +1290,8 @@ namespace DRAVEVIO.Robotics.Tps.ControlPanel
 								{
 									if(mechUnitsSettingto.MechUnit.Task == this._comboboxTaskSel.Items[i].ToString())
 									{
-										this._taskSupSetting[i].PathSupLevel = this._pathSupLevel;
-										this._taskSupSetting[i].JogSupLevel = this._jogSupLevel;
+										this._taskSupSetting[i].PathSupLevel = mechUnitsSettingto.PathSupLevel;
+										this._taskSupSetting[i].JogSupLevel = mechUnitsSettingto.JogSupLevel;
 										break;
 									}
 								}
