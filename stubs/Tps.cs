@@ -14,8 +14,15 @@ using DRAVEVIO.Robotics.Tps.Controls;
 
 namespace DRAVEVIO.Robotics.Tps.Windows.Forms
 {
+	/// <summary>
+	/// The pendant's combo box is a list to pick from, not a text to type.
+	/// </summary>
 	public class ComboBox : System.Windows.Forms.ComboBox
 	{
+		public ComboBox()
+		{
+			DropDownStyle = ComboBoxStyle.DropDownList;
+		}
 	}
 
 	public class Button : System.Windows.Forms.Button
