@@ -142,10 +142,10 @@ public class JobTests
 			Assert.True(p.Field<RadioButton>("_rdNonMotExeOn").Checked);
 			((ComboBox)p.Get(Tasks)).SelectedIndex = 1;
 			Assert.Equal("50", p.Text("_textboxJogSup"));
-			p.Set("unit.ROB_2.jog_level=60");
-			Assert.True(p.Pump(() => p.Text("_textboxJogSup") == "60"));
 			((ComboBox)p.Get(Tasks)).SelectedIndex = 0;
 			Assert.Equal("200", p.Text("_textboxPathSup"));
+			p.Set("unit.ROB_1.jog_level=60");
+			Assert.True(p.Pump(() => p.Text("_textboxJogSup") == "60"));
 		}
 	}
 
