@@ -151,10 +151,11 @@ namespace DRAVEVIO.Robotics.Dcl
 
 		internal static string Get(string key)
 		{
-			string value;
-			if(!_read(DclBase.ControllerUrl).TryGetValue(key, out value))
+			string path = DclBase.ControllerUrl;
+			string value = _value(_read(path), key);
+			if(value == null)
 			{
-				throw new GeneralException(DclBase.ControllerUrl + " holds no " + key, (Exception)null);
+				throw new GeneralException(path + " holds no " + key, (Exception)null);
 			}
 			return value;
 		}
