@@ -166,11 +166,12 @@ namespace DRAVEVIO.Robotics.Tps.ControlPanel
 			}
 			catch(DRAVEVIO.Robotics.Dcl.GeneralException gex)
 			{
-				// For this one error code the panel is closed first. The exception is then
-				// rethrown on every failure path, so Install never returns true after a caught
-				// controller error.
+				// For this one error code the panel stops listening and is closed first. The
+				// exception is then rethrown on every failure path, so Install never returns true
+				// after a caught controller error.
 				if(gex.HResult == -(1073436571+97))
 				{
+					_unsubscribeTafReflector();
 					CloseMe();
 				}
 				DRAVEVIO.Robotics.Dcl.ExceptionHelp.ReThrowException(this,"TpsControlPanelExeSettings.Install", gex);
@@ -274,6 +275,10 @@ namespace DRAVEVIO.Robotics.Tps.ControlPanel
 								TaskSupervisionSettings setting = new TaskSupervisionSettings(mechUnit);
 								arraylist.Add(setting);
 							}
+							else
+							{
+								mechUnit.Dispose();
+							}
 						}
 						else
 						{
@@ -281,7 +286,15 @@ namespace DRAVEVIO.Robotics.Tps.ControlPanel
 						}
 					}
 				}//end of foreach loop
-				// The array order here sets the combo box order and every index used later.
+				// The array order here sets the combo box order and every index used later. The
+				// settings read before, if any, release their units as they are replaced.
+				if(_taskSupSetting != null)
+				{
+					foreach (TaskSupervisionSettings taskSupervisionSetting in _taskSupSetting)
+					{
+						taskSupervisionSetting.Dispose();
+					}
+				}
 				_taskSupSetting = (TaskSupervisionSettings[])arraylist.ToArray(typeof(TaskSupervisionSettings));
 				arraylist.Clear();
 			}
@@ -489,7 +502,7 @@ namespace DRAVEVIO.Robotics.Tps.ControlPanel
 					MessageBoxIcon icon = System.Windows.Forms.MessageBoxIcon.Asterisk;
 					GTPUMessageBox.Show(this, null, message, title, icon, MessageBoxButtons.OK);
 				}
-				else if(gex.HResult == -1073414146 || gex.HResult == -1073414145)
+				else
 				{
 					GTPUMessageBox.Show(this, new MessageBoxEventHandler(OnNMESaveFailed),
 						_tpsRM.GetString("VIEWEXES_TXT_SET_NME_FAILED"), 
@@ -1296,6 +1309,12 @@ namespace DRAVEVIO.Robotics.Tps.ControlPanel
 									}
 								}
 							}
+							// The levels are copied, so the wrapper and its unit are released.
+							mechUnitsSettingto.Dispose();
+						}
+						else
+						{
+							mechUnit.Dispose();
 						}
 					}
 					else

@@ -22,7 +22,7 @@ namespace DRAVEVIO.Robotics.Dcl
 {
 	public class GeneralException : Exception
 	{
-		// The codes that the panel's save reports as a failed write to the controller.
+		// The stand-in's codes for a state file that can't be reached and a write without the mastership.
 		internal const int ControllerUnreachable = -1073414146;
 		internal const int MastershipNotHeld = -1073414145;
 
