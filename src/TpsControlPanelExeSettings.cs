@@ -321,7 +321,7 @@ namespace DRAVEVIO.Robotics.Tps.ControlPanel
 						taskSupervisionSetting.JogSupOn = taskSupervisionSetting.MechUnit.JogSupervisionEnabled;
 						if(((TpsControlPanelExeSettings.ComboItemEx)_comboboxTaskSel.SelectedItem).Text ==taskSupervisionSetting.MechUnit.Task)
 						{
-							TaskSupervisionSettings mechUnitsSettingto = new TaskSupervisionSettings(taskSupervisionSetting.MechUnit);
+							TaskSupervisionSettings mechUnitSetting = new TaskSupervisionSettings(taskSupervisionSetting.MechUnit);
 							this._pathSupLevel = taskSupervisionSetting.MechUnit.PathSupervisionLevel;
 							this._jogSupLevel = taskSupervisionSetting.MechUnit.JogSupervisionLevel;
 							this._pathSupOn = taskSupervisionSetting.MechUnit.PathSupervisionEnabled;
@@ -1087,8 +1087,8 @@ namespace DRAVEVIO.Robotics.Tps.ControlPanel
 				_lblExeSettings.Size = new Size(160,16);
 				_pnlExeSettings.Controls.Add(this._lblExeSettings);
 
-				string _tpsOnString = _tpsRM.GetString("CTRLEXES_TXT_OFF");
-				string _tpsOffString = _tpsRM.GetString("CTRLEXES_TXT_ON");
+				string offString = _tpsRM.GetString("CTRLEXES_TXT_OFF");
+				string onString = _tpsRM.GetString("CTRLEXES_TXT_ON");
 				int padding = 15; 
 
 				//Non-Motion Execution
@@ -1109,7 +1109,7 @@ namespace DRAVEVIO.Robotics.Tps.ControlPanel
 
 				this._rdNonMotExeOff = new RadioButton();
 				_rdNonMotExeOff.Font = TpsFont.Font10;
-				_rdNonMotExeOff.Text = _tpsOnString;
+				_rdNonMotExeOff.Text = offString;
 				_rdNonMotExeOff.Location = new Point(0,0);
 				_rdNonMotExeOff.Size = new Size(88,24);
 				// The radio buttons start from the controller's current mode. The On button is
@@ -1126,7 +1126,7 @@ namespace DRAVEVIO.Robotics.Tps.ControlPanel
 
 				this._rdNonMotExeOn = new RadioButton();
 				_rdNonMotExeOn.Font = TpsFont.Font10;
-				_rdNonMotExeOn.Text = _tpsOffString;
+				_rdNonMotExeOn.Text = onString;
 				_rdNonMotExeOn.Location = new Point(_rdNonMotExeOff.Width+1, 0);
 				_rdNonMotExeOn.Size = new Size(88,24);
 				_rdNonMotExeOn.Checked =!_rdNonMotExeOff.Checked; 
@@ -1150,7 +1150,7 @@ namespace DRAVEVIO.Robotics.Tps.ControlPanel
 
 				this._rdNonServoExeOff = new RadioButton();
 				_rdNonServoExeOff.Font = TpsFont.Font10;
-				_rdNonServoExeOff.Text = _tpsOnString;
+				_rdNonServoExeOff.Text = offString;
 				_rdNonServoExeOff.Location = new Point(0,0);
 				_rdNonServoExeOff.Size = new Size(88,24);
 				if(_dclMotion.RobNonServoExecutionMode == DRAVEVIO.Robotics.Dcl.Motion.RobNonServoExecutionMode.NO_EXECUTION)
@@ -1165,7 +1165,7 @@ namespace DRAVEVIO.Robotics.Tps.ControlPanel
 			
 				this._rdNonServoExeOn = new RadioButton();
 				_rdNonServoExeOn.Font = TpsFont.Font10;
-				_rdNonServoExeOn.Text = _tpsOffString;
+				_rdNonServoExeOn.Text = onString;
 				_rdNonServoExeOn.Location = new Point(_rdNonServoExeOff.Size.Width+1,0);
 				_rdNonServoExeOn.Size = new Size(88,24);
 				_rdNonServoExeOn.Checked = !_rdNonServoExeOff.Checked; 
@@ -1186,7 +1186,7 @@ namespace DRAVEVIO.Robotics.Tps.ControlPanel
 
 				this._rdNonIOExeOff = new RadioButton();
 				_rdNonIOExeOff.Font = TpsFont.Font10;
-				_rdNonIOExeOff.Text = _tpsOnString;
+				_rdNonIOExeOff.Text = offString;
 				_rdNonIOExeOff.Location = new Point(0,0);
 				_rdNonIOExeOff.Size = new Size(88,24);
 				if(_dclMotion.RobNonIOExecutionMode == DRAVEVIO.Robotics.Dcl.Motion.RobNonIOExecutionMode.NO_EXECUTION)
@@ -1201,7 +1201,7 @@ namespace DRAVEVIO.Robotics.Tps.ControlPanel
 			
 				this._rdNonIOExeOn = new RadioButton();
 				_rdNonIOExeOn.Font = TpsFont.Font10;
-				_rdNonIOExeOn.Text = _tpsOffString;
+				_rdNonIOExeOn.Text = onString;
 				_rdNonIOExeOn.Location = new Point(_rdNonIOExeOff.Size.Width+1,0);
 				_rdNonIOExeOn.Size = new Size(88,24);
 				_rdNonIOExeOn.Checked = !_rdNonIOExeOff.Checked; 
@@ -1282,13 +1282,13 @@ namespace DRAVEVIO.Robotics.Tps.ControlPanel
 					{
 						if (mechUnit.JogAndPathSupChangeAllowed)
 						{
-							TaskSupervisionSettings mechUnitsSettingto = new TaskSupervisionSettings(mechUnit);
+							TaskSupervisionSettings mechUnitSetting = new TaskSupervisionSettings(mechUnit);
 							// Only the selected task updates the text boxes. Other tasks just get
 							// their stored levels refreshed.
-							if(mechUnitsSettingto.MechUnit.Task == this._comboboxTaskSel.Text)
+							if(mechUnitSetting.MechUnit.Task == this._comboboxTaskSel.Text)
 							{
-								this._pathSupLevel = mechUnitsSettingto.PathSupLevel;
-								this._jogSupLevel = mechUnitsSettingto.JogSupLevel;
+								this._pathSupLevel = mechUnitSetting.PathSupLevel;
+								this._jogSupLevel = mechUnitSetting.JogSupLevel;
 								this._textboxJogSup.Text = this._jogSupLevel.ToString();
 								this._textboxPathSup.Text = this._pathSupLevel.ToString();
 								this._taskSupSetting[this._comboboxTaskSel.SelectedIndex].PathSupLevel = this._pathSupLevel;
@@ -1301,16 +1301,16 @@ namespace DRAVEVIO.Robotics.Tps.ControlPanel
 								// relies on items and _taskSupSetting sharing one order.
 								for(int i =0; i< this._comboboxTaskSel.Items.Count; i++)
 								{
-									if(mechUnitsSettingto.MechUnit.Task == this._comboboxTaskSel.Items[i].ToString())
+									if(mechUnitSetting.MechUnit.Task == this._comboboxTaskSel.Items[i].ToString())
 									{
-										this._taskSupSetting[i].PathSupLevel = mechUnitsSettingto.PathSupLevel;
-										this._taskSupSetting[i].JogSupLevel = mechUnitsSettingto.JogSupLevel;
+										this._taskSupSetting[i].PathSupLevel = mechUnitSetting.PathSupLevel;
+										this._taskSupSetting[i].JogSupLevel = mechUnitSetting.JogSupLevel;
 										break;
 									}
 								}
 							}
 							// The levels are copied, so the wrapper and its unit are released.
-							mechUnitsSettingto.Dispose();
+							mechUnitSetting.Dispose();
 						}
 						else
 						{
@@ -1426,7 +1426,7 @@ namespace DRAVEVIO.Robotics.Tps.ControlPanel
 				{
                     // The view level read from the system settings is compared with the name of
                     // the Entry value. If the setting is empty, it is treated as not Entry.
-                    bool UASVIewlevel_entry = UASViewLevelTypes.Entry.ToString().Equals(this._UASViewLevel);
+                    bool uasViewLevelEntry = UASViewLevelTypes.Entry.ToString().Equals(this._UASViewLevel);
 						
 					// Both grants present gives full editing, with level controls following the On
 					// radio buttons.
@@ -1450,7 +1450,7 @@ namespace DRAVEVIO.Robotics.Tps.ControlPanel
 					}
 					else if(_grantCFG == null && _grantDEBUG != null)
 					{
-						if(UASVIewlevel_entry)
+						if(uasViewLevelEntry)
 						{
 							_btnPathSupDecr.Visible = false;
 							_btnPathSupIncr.Visible = false;
@@ -1513,7 +1513,7 @@ namespace DRAVEVIO.Robotics.Tps.ControlPanel
                     }
 					else if (_grantCFG != null && _grantDEBUG == null)
 					{
-						if(UASVIewlevel_entry)
+						if(uasViewLevelEntry)
 						{
 							_pnlNonMotExe.Enabled = false;
 						}
@@ -1542,7 +1542,7 @@ namespace DRAVEVIO.Robotics.Tps.ControlPanel
 						_btnJogSupIncr.Enabled = _rdJogSupOn.Checked;
                         ActionItemEnabled = true;
                     }
-					else if (UASVIewlevel_entry)
+					else if (uasViewLevelEntry)
 					{
                         ActionItemEnabled = false;
                         _pnlPathSup.Enabled = false;
