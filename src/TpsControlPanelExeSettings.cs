@@ -1405,7 +1405,7 @@ namespace DRAVEVIO.Robotics.Tps.ControlPanel
 				this._rdPathSupOff.Click  	-= new EventHandler(this.uas_rdPathSupOff_click);
 			
 				this._rdNonMotExeOn.Click	-= new EventHandler(this.uas_rdNonMotExeOn_Click);
-				this._rdNonMotExeOff.Click   -= new EventHandler(this._rdNonMotExeOff_Click);	
+				this._rdNonMotExeOff.Click   -= new EventHandler(this.uas_rdNonMotExeOff_Click);	
 				// While the program runs, the supervision panels and level buttons are disabled,
 				// but the action item stays enabled.
 				if(disable)
@@ -1585,7 +1585,7 @@ namespace DRAVEVIO.Robotics.Tps.ControlPanel
 						_btnJogSupIncr.Enabled = _rdJogSupOn.Checked;
 
 						this._rdNonMotExeOn.Click		+= new EventHandler(this.uas_rdNonMotExeOn_Click);
-						this._rdNonMotExeOff.Click	+= new EventHandler(this._rdNonMotExeOff_Click);
+						this._rdNonMotExeOff.Click	+= new EventHandler(this.uas_rdNonMotExeOff_Click);
 
 						this._btnJogSupIncr.Click	-= new EventHandler(this._btnJogSupIncr_Click);
 						this._btnJogSupDecr.Click	-= new EventHandler(this._btnJogSupDecr_Click);		
@@ -2000,7 +2000,7 @@ namespace DRAVEVIO.Robotics.Tps.ControlPanel
 		/// Attached to the Off button for the non-motion setting. It reverts the selection through
 		/// the On button, then shows the denial.
 		/// </summary>
-		private void _rdNonMotExeOff_Click(object sender, EventArgs e)
+		private void uas_rdNonMotExeOff_Click(object sender, EventArgs e)
 		{
 			try
 			{
@@ -2019,7 +2019,7 @@ namespace DRAVEVIO.Robotics.Tps.ControlPanel
 			}
 			catch(Exception ex)
 			{
-				DRAVEVIO.Robotics.Dcl.ExceptionHelp.GenerateException(this,"uas_rdNonMotExeOn_Click", ex);
+				DRAVEVIO.Robotics.Dcl.ExceptionHelp.GenerateException(this,"uas_rdNonMotExeOff_Click", ex);
 			}
 		}
 
