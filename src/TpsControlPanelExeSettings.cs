@@ -396,10 +396,6 @@ namespace DRAVEVIO.Robotics.Tps.ControlPanel
 
 		private bool _saveTaskSupervisionSettings()
 		{
-			string message;
-			string title;
-			MessageBoxIcon icon;
-
 			try
 			{
 
@@ -419,10 +415,9 @@ namespace DRAVEVIO.Robotics.Tps.ControlPanel
 				// error gets the generic failure message and is traced. Both paths return false.
 				if(gex.HResult == -1073445867)
 				{
-					message = _tpsRM.GetString("VIEWUAS_TXT_ACCDENIEDMSG");
-					title = _tpsRM.GetString("VIEWUAS_TXT_ACCDENIED");
-					icon = System.Windows.Forms.MessageBoxIcon.Asterisk;
-					GTPUMessageBox.Show(this, null, message, title, icon, MessageBoxButtons.OK);
+					GTPUMessageBox.Show(this, null, _tpsRM.GetString("VIEWUAS_TXT_ACCDENIEDMSG"), 
+						_tpsRM.GetString("VIEWUAS_TXT_ACCDENIED"), MessageBoxIcon.Asterisk, 
+						MessageBoxButtons.OK);
 				}
 				else
 				{
@@ -497,10 +492,9 @@ namespace DRAVEVIO.Robotics.Tps.ControlPanel
 			{
 				if(gex.HResult == -1073445867)
 				{
-					string message = _tpsRM.GetString("VIEWUAS_TXT_ACCDENIEDMSG");
-					string title = _tpsRM.GetString("VIEWUAS_TXT_ACCDENIED");
-					MessageBoxIcon icon = System.Windows.Forms.MessageBoxIcon.Asterisk;
-					GTPUMessageBox.Show(this, null, message, title, icon, MessageBoxButtons.OK);
+					GTPUMessageBox.Show(this, null, _tpsRM.GetString("VIEWUAS_TXT_ACCDENIEDMSG"), 
+						_tpsRM.GetString("VIEWUAS_TXT_ACCDENIED"), MessageBoxIcon.Asterisk, 
+						MessageBoxButtons.OK);
 				}
 				else
 				{
