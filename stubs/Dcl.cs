@@ -155,7 +155,7 @@ namespace DRAVEVIO.Robotics.Dcl
 			string value = _value(_read(path), key);
 			if(value == null)
 			{
-				throw new GeneralException(path + " holds no " + key, (Exception)null);
+				throw new GeneralException(path + " holds no " + key, null);
 			}
 			return value;
 		}
