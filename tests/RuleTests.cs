@@ -11,7 +11,7 @@ using Xunit;
 public class RuleTests
 {
 	const string PathIncr = "ConPanSupPathSupIncrBtn", PathDecr = "ConPanSupPathSupDecrBtn";
-	const string JogIncr = "ConPanSupJogSupIncrBtn", JogDecr = "ConPanSupJogSupDecrBtn";
+	const string JogIncr = "ConPanSupJogSupIncrBtn", JogDecr = "ConPanSupJogSupDecrBtn", Tasks = "ConPanSupTaskCbox";
 
 	[Fact]
 	public void LevelsStepToMultiplesOfFiveNeverUnderFiveNorOverTheMaximum()
@@ -87,11 +87,11 @@ public class RuleTests
 	{
 		using(Pendant p = new Pendant("unit.ROB_2.change_allowed=false"))
 		{
-			Assert.Equal(new[] {"T_ROB1"}, ((ComboBox)p.Get("ConPanSupTaskCbox")).Items.Cast<object>().Select(i => i.ToString()));
+			Assert.Equal(new[] {"T_ROB1"}, ((ComboBox)p.Get(Tasks)).Items.Cast<object>().Select(i => i.ToString()));
 		}
 		using(Pendant p = new Pendant("unit.ROB_1.change_allowed=false", "unit.ROB_2.change_allowed=false"))
 		{
-			Assert.Empty(((ComboBox)p.Get("ConPanSupTaskCbox")).Items);
+			Assert.Empty(((ComboBox)p.Get(Tasks)).Items);
 			Assert.False(p.Field<Panel>("_pnlPathSup").Enabled);
 			Assert.False(p.Field<Panel>("_pnlJogSup").Enabled);
 		}
