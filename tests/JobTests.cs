@@ -4,15 +4,13 @@ using System.Windows.Forms;
 
 using DRAVEVIO.Robotics.Taf.Base;
 using Xunit;
+using static Pendant;
 
 /// <summary>
 /// One test a job of the panel, through the panel as the example opens it.
 /// </summary>
 public class JobTests
 {
-	const string PathIncr = "ConPanSupPathSupIncrBtn", PathDecr = "ConPanSupPathSupDecrBtn";
-	const string JogIncr = "ConPanSupJogSupIncrBtn", JogDecr = "ConPanSupJogSupDecrBtn", Tasks = "ConPanSupTaskCbox";
-
 	[Fact]
 	public void OpenListsEligibleTasksWithTheFirstSelected()
 	{

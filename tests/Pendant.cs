@@ -17,6 +17,10 @@ using DRAVEVIO.Robotics.Tps.ControlPanel;
 /// </summary>
 public sealed class Pendant : IDisposable
 {
+	// The names that the panel gives its level buttons and task list.
+	public const string PathIncr = "ConPanSupPathSupIncrBtn", PathDecr = "ConPanSupPathSupDecrBtn";
+	public const string JogIncr = "ConPanSupJogSupIncrBtn", JogDecr = "ConPanSupJogSupDecrBtn", Tasks = "ConPanSupTaskCbox";
+
 	public readonly string StatePath = Path.GetTempFileName();
 	public readonly Form Screen = new Form();
 	public readonly TpsControlPanelExeSettings Panel;

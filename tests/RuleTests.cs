@@ -3,6 +3,7 @@ using System.Linq;
 using System.Windows.Forms;
 
 using Xunit;
+using static Pendant;
 
 /// <summary>
 /// The rules that the jobs rest on: level stepping, the option, rights and view level, which
@@ -10,9 +11,6 @@ using Xunit;
 /// </summary>
 public class RuleTests
 {
-	const string PathIncr = "ConPanSupPathSupIncrBtn", PathDecr = "ConPanSupPathSupDecrBtn";
-	const string JogIncr = "ConPanSupJogSupIncrBtn", JogDecr = "ConPanSupJogSupDecrBtn", Tasks = "ConPanSupTaskCbox";
-
 	[Fact]
 	public void LevelsStepToMultiplesOfFiveNeverUnderFiveNorOverTheMaximum()
 	{
